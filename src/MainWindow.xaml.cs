@@ -1,0 +1,216 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace DiscordBoard
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public string ignoreClip = "hehee";
+
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            // Places the window in the bottom-right corner of the primary screen.
+            Left = SystemParameters.PrimaryScreenWidth - this.Width;
+            Top = SystemParameters.PrimaryScreenHeight - this.Height;
+
+            this.Visibility = Visibility.Hidden;
+            progressBar.Visibility = Visibility.Hidden;
+
+            // Polls the clipboard once per second on the UI thread, where clipboard access is
+            // allowed.
+            DispatcherTimer dispatcherTimer = new DispatcherTimer();
+            dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
+            dispatcherTimer.Interval = new TimeSpan(0, 0, 1);
+            dispatcherTimer.Start();
+
+
+
+        }
+
+        private void dispatcherTimer_Tick(object sender, EventArgs e)
+        {
+            // Once a link is ignored, the popup stays hidden until the clipboard text differs from
+            // the stored one.
+            if (ignoreClip != Clipboard.GetText())
+            {
+                string currentClip = Clipboard.GetText().ToString();
+
+
+                if (currentClip != null)
+                {
+                    // Only these four URL prefixes show the popup; any other text hides it and
+                    // disables the download button.
+                    if (currentClip.StartsWith("https://cdn.discordapp.com/attachments/")) 
+                    {
+                        this.Visibility = Visibility.Visible;
+                        currentClipB.Content = Clipboard.GetText();
+                        downloadButton.IsHitTestVisible = true;                 
+                    }
+                    else if (currentClip.StartsWith("https://media.discordapp.net/attachments/"))
+                    {
+                        this.Visibility = Visibility.Visible;
+                        currentClipB.Content = Clipboard.GetText();
+                        downloadButton.IsHitTestVisible = true;
+                    }
+                    else if (currentClip.StartsWith("https://www.youtube.com"))
+                    {
+                        this.Visibility = Visibility.Visible;
+                        currentClipB.Content = Clipboard.GetText();
+                        downloadButton.IsHitTestVisible = true;
+                    }
+                    else if (currentClip.StartsWith("https://youtu.be/"))
+                    {
+                        this.Visibility = Visibility.Visible;
+                        currentClipB.Content = Clipboard.GetText();
+                        downloadButton.IsHitTestVisible = true;
+                    }
+                    else
+                    {
+                        this.Visibility = Visibility.Hidden;
+                        downloadButton.IsHitTestVisible = false;
+                        currentClipB.Content = "No URL currently copied";
+                    }
+                }
+                else
+                {
+                    this.Visibility = Visibility.Hidden;
+                    downloadButton.IsHitTestVisible = false;
+                    currentClipB.Content = "No URL currently copied";
+                }
+
+            }
+
+                      
+
+
+                    
+                
+            
+        }
+
+        private void wc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        {
+            // At 100 percent the bar is reset and hidden so the next download starts from zero.
+            if (e.ProgressPercentage == 100)
+            {
+                progressBar.Value = 0;
+                progressBar.Visibility = Visibility.Hidden;
+            }
+            else
+            {
+                progressBar.Value = e.ProgressPercentage;
+            }
+
+
+        }
+
+        private void Button_Click_1(object sender, RoutedEventArgs e)
+        {
+            Application.Current.Shutdown();
+        }
+
+        private void Button_Click_2(object sender, RoutedEventArgs e)
+        {
+            this.Visibility = Visibility.Hidden;
+            downloadButton.IsHitTestVisible = false;
+            currentClipB.Content = "No URL currently copied";
+            // Remembers the dismissed text so the timer stops showing it.
+            ignoreClip = Clipboard.GetText();
+        }
+
+        public async void downlod(string url)
+        {
+            var youtube = new YoutubeExplode.YoutubeClient();
+            var video = await youtube.Videos.GetAsync(url);
+
+            var title = video.Title;
+            // Punctuation is stripped and spaces become '-' so the title can be used as a file
+            // name; invalid path characters are removed afterwards.
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"[*'"",_&#^@:-]");
+            title = regex.Replace(title, string.Empty);
+            System.Text.RegularExpressions.Regex spaces = new System.Text.RegularExpressions.Regex("[ ]");
+            title = spaces.Replace(title, @"-");
+            title = title.Replace("?", "");
+            foreach (char invalid in System.IO.Path.GetInvalidFileNameChars())
+            {
+                title = title.Replace(invalid.ToString(), "");
+            }
+            // The video ID is taken as the last 11 characters of the URL, so a link with trailing
+            // query parameters or a timestamp yields a wrong ID.
+            var streamManifest = await youtube.Videos.Streams.GetManifestAsync(url.Substring(url.Length - 11));
+            // Muxed streams carry audio and video in one file, so no merging step is needed; the
+            // container name becomes the file extension.
+            var streamInfo = streamManifest.GetMuxedStreams().GetWithHighestVideoQuality();
+            var stream = await youtube.Videos.Streams.GetAsync(streamInfo);
+            await youtube.Videos.Streams.DownloadAsync(streamInfo, $"D:/DiscordBoard/{title}.{streamInfo.Container}");
+        }
+        private void downloadButton_Click(object send,  RoutedEventArgs e)
+        {
+            progressBar.Visibility = Visibility.Visible;
+            string url = Clipboard.GetText();
+            if (url != null)
+            {
+                if (url.StartsWith("https://www.youtube.com/")) 
+                {
+                    downlod(url);
+                }
+                else if(url.StartsWith("https://youtu.be/")) 
+                {
+                    downlod(url);
+                 } 
+                else if (url.StartsWith("https://cdn.discordapp.com/attachments/"))
+                {
+                    using (WebClient wc = new WebClient())
+                    {
+                        // The extension is taken as the last four characters, e.g. ".png" or
+                        // ".mp4"; a longer or missing extension gives a wrong suffix.
+                        var Name = url.Substring(url.Length - 4);
+                        DateTime now = DateTime.Now;
+                        // Seconds are dropped, so two attachments downloaded in the same minute
+                        // with the same extension map to the same path.
+                        var mil = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
+                        string fullfilepath = $"D:\\DiscordBoard\\{mil}{Name}";
+                        // The DateTime is formatted with the current culture, so the name contains
+                        // ':' from the time part; the colon after the drive letter is replaced
+                        // too, and restored on the next line.
+                        fullfilepath = fullfilepath.Replace(":", "_");
+                        var filepath = "D:" + fullfilepath.Substring(2);
+                        Console.WriteLine(filepath);
+                        wc.DownloadProgressChanged += wc_DownloadProgressChanged;
+                        wc.DownloadFileAsync(new Uri(url), filepath);
+                    }
+
+
+                }
+
+            }
+
+            // Clearing the clipboard makes the next tick hide the popup, so the same link is not
+            // offered again.
+            Clipboard.SetText("");
+
+            // The folder is opened right away through cmd's start, before the asynchronous
+            // download has finished.
+            Process exeprocess = new Process();
+            ProcessStartInfo start = new ProcessStartInfo();
+            start.WindowStyle = ProcessWindowStyle.Hidden;
+            start.FileName = "cmd.exe";
+            var text = "d:/discordboard";
+            start.Arguments = $"/C start {text}"; 
+            exeprocess.StartInfo = start;
+            exeprocess.Start();
+
+        }
+
+
+    }
+}
