@@ -4,6 +4,7 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using System.Windows.Threading;
+using YoutubeExplode.Videos.Streams;
 
 namespace DiscordBoard
 {
