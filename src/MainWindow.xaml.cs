@@ -145,9 +145,7 @@ namespace DiscordBoard
             {
                 title = title.Replace(invalid.ToString(), "");
             }
-            // The video ID is taken as the last 11 characters of the URL, so a link with trailing
-            // query parameters or a timestamp yields a wrong ID.
-            var streamManifest = await youtube.Videos.Streams.GetManifestAsync(url.Substring(url.Length - 11));
+            var streamManifest = await youtube.Videos.Streams.GetManifestAsync(video.Id);
             // Muxed streams carry audio and video in one file, so no merging step is needed; the
             // container name becomes the file extension.
             var streamInfo = streamManifest.GetMuxedStreams().GetWithHighestVideoQuality();
