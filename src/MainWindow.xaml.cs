@@ -166,22 +166,20 @@ namespace DiscordBoard
                 {
                     downlod(url);
                  } 
-                else if (url.StartsWith("https://cdn.discordapp.com/attachments/"))
+                else if (url.StartsWith("https://cdn.discordapp.com/attachments/") || url.StartsWith("https://media.discordapp.net/attachments/"))
                 {
                     using (WebClient wc = new WebClient())
                     {
-                        // The extension is taken as the last four characters, e.g. ".png" or
-                        // ".mp4"; a longer or missing extension gives a wrong suffix.
-                        var Name = url.Substring(url.Length - 4);
+                        // The extension is taken from the link's path, e.g. ".png" or ".mp4",
+                        // so a query string after it is left out.
+                        var Name = System.IO.Path.GetExtension(new Uri(url).AbsolutePath);
                         DateTime now = DateTime.Now;
-                        // Seconds are dropped, so two attachments downloaded in the same minute
-                        // with the same extension map to the same path.
-                        var mil = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
+                        var mil = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
                         string fullfilepath = $"D:\\DiscordBoard\\{mil}{Name}";
-                        // The DateTime is formatted with the current culture, so the name contains
-                        // ':' from the time part; the colon after the drive letter is replaced
-                        // too, and restored on the next line.
-                        fullfilepath = fullfilepath.Replace(":", "_");
+                        // The DateTime is formatted with the current culture, so the name may
+                        // contain ':' from the time part and '/' from the date part; the colon
+                        // after the drive letter is replaced too, and restored on the next line.
+                        fullfilepath = fullfilepath.Replace(":", "_").Replace("/", "_");
                         var filepath = "D:" + fullfilepath.Substring(2);
                         Console.WriteLine(filepath);
                         wc.DownloadProgressChanged += wc_DownloadProgressChanged;
