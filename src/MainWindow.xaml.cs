@@ -39,11 +39,21 @@ namespace DiscordBoard
 
         private void dispatcherTimer_Tick(object sender, EventArgs e)
         {
+            string clip;
+            try
+            {
+                clip = Clipboard.GetText();
+            }
+            catch (System.Runtime.InteropServices.COMException)
+            {
+                // Another program holds the clipboard open; the next tick reads it again.
+                return;
+            }
             // Once a link is ignored, the popup stays hidden until the clipboard text differs from
             // the stored one.
-            if (ignoreClip != Clipboard.GetText())
+            if (ignoreClip != clip)
             {
-                string currentClip = Clipboard.GetText().ToString();
+                string currentClip = clip;
 
 
                 if (currentClip != null)
@@ -53,25 +63,25 @@ namespace DiscordBoard
                     if (currentClip.StartsWith("https://cdn.discordapp.com/attachments/")) 
                     {
                         this.Visibility = Visibility.Visible;
-                        currentClipB.Content = Clipboard.GetText();
+                        currentClipB.Content = currentClip;
                         downloadButton.IsHitTestVisible = true;                 
                     }
                     else if (currentClip.StartsWith("https://media.discordapp.net/attachments/"))
                     {
                         this.Visibility = Visibility.Visible;
-                        currentClipB.Content = Clipboard.GetText();
+                        currentClipB.Content = currentClip;
                         downloadButton.IsHitTestVisible = true;
                     }
                     else if (currentClip.StartsWith("https://www.youtube.com"))
                     {
                         this.Visibility = Visibility.Visible;
-                        currentClipB.Content = Clipboard.GetText();
+                        currentClipB.Content = currentClip;
                         downloadButton.IsHitTestVisible = true;
                     }
                     else if (currentClip.StartsWith("https://youtu.be/"))
                     {
                         this.Visibility = Visibility.Visible;
-                        currentClipB.Content = Clipboard.GetText();
+                        currentClipB.Content = currentClip;
                         downloadButton.IsHitTestVisible = true;
                     }
                     else
