@@ -164,6 +164,8 @@ namespace DiscordBoard
         }
         private void downloadButton_Click(object send,  RoutedEventArgs e)
         {
+            // Both downloads and the folder window need the folder; it is made if missing.
+            System.IO.Directory.CreateDirectory("D:\\DiscordBoard");
             progressBar.Visibility = Visibility.Visible;
             string url = Clipboard.GetText();
             if (url != null)
