@@ -124,6 +124,17 @@ namespace DiscordBoard
 
         }
 
+        private void wc_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+        {
+            // A failed attachment download, such as an expired link, is shown instead of dropped.
+            if (e.Error != null)
+            {
+                progressBar.Value = 0;
+                progressBar.Visibility = Visibility.Hidden;
+                MessageBox.Show(e.Error.Message, "DiscordBoard");
+            }
+        }
+
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             Application.Current.Shutdown();
@@ -195,6 +206,7 @@ namespace DiscordBoard
                         var filepath = "D:" + fullfilepath.Substring(2);
                         Console.WriteLine(filepath);
                         wc.DownloadProgressChanged += wc_DownloadProgressChanged;
+                        wc.DownloadFileCompleted += wc_DownloadFileCompleted;
                         wc.DownloadFileAsync(new Uri(url), filepath);
                     }
 
