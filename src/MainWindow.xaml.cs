@@ -177,7 +177,6 @@ namespace DiscordBoard
         {
             // Both downloads and the folder window need the folder; it is made if missing.
             System.IO.Directory.CreateDirectory("D:\\DiscordBoard");
-            progressBar.Visibility = Visibility.Visible;
             string url = Clipboard.GetText();
             if (url != null)
             {
@@ -191,6 +190,7 @@ namespace DiscordBoard
                  } 
                 else if (url.StartsWith("https://cdn.discordapp.com/attachments/") || url.StartsWith("https://media.discordapp.net/attachments/"))
                 {
+                    progressBar.Visibility = Visibility.Visible;
                     using (WebClient wc = new WebClient())
                     {
                         // The extension is taken from the link's path, e.g. ".png" or ".mp4",
