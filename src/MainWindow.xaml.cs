@@ -171,6 +171,7 @@ namespace DiscordBoard
             // container name becomes the file extension.
             var streamInfo = streamManifest.GetMuxedStreams().GetWithHighestVideoQuality();
             var stream = await youtube.Videos.Streams.GetAsync(streamInfo);
+            stream.Dispose();
             await youtube.Videos.Streams.DownloadAsync(streamInfo, $"D:/DiscordBoard/{title}.{streamInfo.Container}");
         }
         private void downloadButton_Click(object send,  RoutedEventArgs e)
