@@ -230,6 +230,7 @@ namespace DiscordBoard
             start.Arguments = $"/C start {text}"; 
             exeprocess.StartInfo = start;
             exeprocess.Start();
+            exeprocess.Dispose();
 
         }
 
