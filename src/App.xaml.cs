@@ -10,7 +10,7 @@ namespace DiscordBoard
         public App()
         {
             // An error on the window's thread, such as a failed video download in the async
-            // downlod, is shown instead of ending the program.
+            // download, is shown instead of ending the program.
             DispatcherUnhandledException += (sender, e) =>
             {
                 MessageBox.Show(e.Exception.Message, "DiscordBoard");

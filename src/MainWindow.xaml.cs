@@ -149,7 +149,7 @@ namespace DiscordBoard
             ignoreClip = Clipboard.GetText();
         }
 
-        public async void downlod(string url)
+        public async void download(string url)
         {
             var youtube = new YoutubeExplode.YoutubeClient();
             var video = await youtube.Videos.GetAsync(url);
@@ -183,11 +183,11 @@ namespace DiscordBoard
             {
                 if (url.StartsWith("https://www.youtube.com/")) 
                 {
-                    downlod(url);
+                    download(url);
                 }
                 else if(url.StartsWith("https://youtu.be/")) 
                 {
-                    downlod(url);
+                    download(url);
                  } 
                 else if (url.StartsWith("https://cdn.discordapp.com/attachments/") || url.StartsWith("https://media.discordapp.net/attachments/"))
                 {
