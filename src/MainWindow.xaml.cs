@@ -39,10 +39,10 @@ namespace DiscordBoard
 
         private void dispatcherTimer_Tick(object sender, EventArgs e)
         {
-            string clip;
+            string currentClip;
             try
             {
-                clip = Clipboard.GetText();
+                currentClip = Clipboard.GetText();
             }
             catch (System.Runtime.InteropServices.COMException)
             {
@@ -51,9 +51,8 @@ namespace DiscordBoard
             }
             // Once a link is ignored, the popup stays hidden until the clipboard text differs from
             // the stored one.
-            if (ignoreClip != clip)
+            if (ignoreClip != currentClip)
             {
-                string currentClip = clip;
 
 
                 if (currentClip != null)
