@@ -195,10 +195,10 @@ namespace DiscordBoard
                     {
                         // The extension is taken from the link's path, e.g. ".png" or ".mp4",
                         // so a query string after it is left out.
-                        var Name = System.IO.Path.GetExtension(new Uri(url).AbsolutePath);
+                        var extension = System.IO.Path.GetExtension(new Uri(url).AbsolutePath);
                         DateTime now = DateTime.Now;
-                        var mil = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
-                        string fullfilepath = $"D:\\DiscordBoard\\{mil}{Name}";
+                        var timestamp = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
+                        string fullfilepath = $"D:\\DiscordBoard\\{timestamp}{extension}";
                         // The DateTime is formatted with the current culture, so the name may
                         // contain ':' from the time part and '/' from the date part; the colon
                         // after the drive letter is replaced too, and restored on the next line.
